@@ -73,9 +73,42 @@ public class ListedTableControl : MonoBehaviour {
 	}
 
 	private void CompareRules () {
+		compareText = string.Empty;
+		compareResult = 0;
+		RuleSet local = DefaultRules.Get (PlayerPrefs.GetInt (Key.gameType));
+
+		Compare (Key.gameType, local.gameType, ruleSet.gameType);
+		Compare (Key.isRounds, local.playUntilOneLoser, ruleSet.playUntilOneLoser);
+		Compare (Key.finalScore, local.score, ruleSet.score);
+		Compare (Key.nRounds, local.rounds, ruleSet.rounds);
+		Compare (Key.nPlayers, local.nPlayers, ruleSet.nPlayers);
+		Compare (Key.deckSize, local.deckSise, ruleSet.deckSise);
+		Compare (Key.useJokers, local.isJokers, ruleSet.isJokers);
+		Compare (Key.nDealCards, local.nDealCards, ruleSet.nDealCards);
+		Compare (Key.drawOption, local.ifNoMove, ruleSet.ifNoMove);
+		Compare (Key.doubleIfLastCardTrump, local.doubleIfLastCardTrump, ruleSet.doubleIfLastCardTrump);
+		Compare (Key.zeroingScore, local.zeroingScore, ruleSet.zeroingScore);
+		Compare (Key.stackSkip, local.stackSkip, ruleSet.stackSkip);
+		Compare (Key.stackDraw, local.stackDraw, ruleSet.stackDraw);
+		Compare (Key.coverReturningTurn, local.coverReturningTurn, ruleSet.coverReturningTurn);
+		Compare (Key.oneTurnSameRank, local.oneTurnSameRank, ruleSet.oneTurnSameRank);
+		Compare (Key.oneTurnMarriage, local.oneTurnMarriage, ruleSet.oneTurnMarriage);
+		Compare (Key.denyReorder, local.denyReorder, ruleSet.denyReorder);
+		Compare (Key.colorJokers, local.colorJokers, ruleSet.colorJokers);
+		Compare (Key.lastTrumpsDiscardTogether, local.lastTrumpsDiscardTogether, ruleSet.lastTrumpsDiscardTogether);
+		Compare (Key.costJoker, local.costJoker, ruleSet.costJoker);
+		Compare (Key.costA, local.costA, ruleSet.costA);
+		Compare (Key.costK, local.costK, ruleSet.costK);
+		Compare (Key.costQ, local.costQ, ruleSet.costQ);
+		Compare (Key.costJ, local.costJ, ruleSet.costJ);
+		Compare (local.specialCards, ruleSet.specialCards);
+		Compare (local.scoreCards, ruleSet.scoreCards);
 	}
 
 	private void Compare (string key, int localParameter, int serverParameter) {
+		if (localParameter != serverParameter) {
+			SumCompare (key, serverParameter.ToString ());
+		}
 	}
 
 	private void Compare (string key, bool localParameter, bool serverParameter) {
@@ -220,7 +253,7 @@ public class ListedTableControl : MonoBehaviour {
 	/// </summary>
 	public void Join () {
 		ClientManager.instance.SendJoinTable(tableId, isDefault);
-		GameManager.instance.waitingPanel.Show (WaitingPanel.types.joinTable);
+		GameManager.instance.waitingPanel.Show (1, true);
 	}
 
 }

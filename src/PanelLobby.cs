@@ -156,7 +156,7 @@ public class PanelLobby : PanelControl {
 		Debug.Log ("Filtered: " + BadWordFilter.instance.Filter (tableName.text));
 		ClientManager.instance.SendCreateTable (BadWordFilter.instance.Filter (tableName.text), password.text);
 		startNetworkGamePanel.Close ();
-		GameManager.instance.waitingPanel.Show (0);
+		GameManager.instance.waitingPanel.Show (0, true);
 	}
 
 	void OnCancelStartNetworkGameClick () {

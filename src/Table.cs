@@ -223,7 +223,7 @@ public abstract class Table : MonoBehaviour, ITable
     {
     }
 
-    public void PlaySound(bool wasPass, GameState newGameState)
+    public void PlaySound(bool wasPass, State newGameState)
     {
         if (wasPass)
         {

@@ -1,0 +1,20 @@
+// Stand-in for the game engine: keys pressed, set by the start for one frame.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+
+        // GetKeyDown(key) is true during the next frame only.
+        public static void SetKeyDown(KeyCode key) { down.Add(key); }
+
+        // Called by EngineLoop.Frame at the end of each frame.
+        public static void ClearFrame() { down.Clear(); }
+    }
+}

@@ -1,0 +1,153 @@
+// Stand-in for the game engine: user interface components that draw nothing.
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Graphic : MonoBehaviour
+    {
+        public virtual Color color { get; set; } = Color.white;
+    }
+
+    public class MaskableGraphic : Graphic { }
+
+    public class Text : MaskableGraphic
+    {
+        public virtual string text { get; set; } = "";
+        public int fontSize = 14;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        Sprite overrideSpriteValue;
+        public Sprite sprite;
+        public Sprite overrideSprite { get => overrideSpriteValue != null ? overrideSpriteValue : sprite; set => overrideSpriteValue = value; }
+        public float fillAmount = 1;
+    }
+
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable = true;
+
+        // Interactable unless a parent CanvasGroup turns it off.
+        public virtual bool IsInteractable()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup g = t.GetComponent<CanvasGroup>();
+                if (g != null && !g.interactable) return false;
+                if (g != null && g.ignoreParentGroups) break;
+            }
+            return interactable;
+        }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && IsInteractable()) onClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        bool isOnValue;
+
+        public bool isOn
+        {
+            get => isOnValue;
+            set
+            {
+                if (isOnValue == value) return;
+                isOnValue = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public void SetIsOnWithoutNotify(bool value) => isOnValue = value;
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && IsInteractable()) isOn = !isOn;
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        public class OnChangeEvent : UnityEvent<string> { }
+        public class SubmitEvent : UnityEvent<string> { }
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
+        public SubmitEvent onEndEdit = new SubmitEvent();
+        string textValue = "";
+
+        public string text
+        {
+            get => textValue;
+            set
+            {
+                value ??= "";
+                if (textValue == value) return;
+                textValue = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    public class Dropdown : Selectable
+    {
+        public class OptionData
+        {
+            public string text;
+            public Sprite image;
+            public OptionData() { }
+            public OptionData(string text) { this.text = text; }
+        }
+
+        public class DropdownEvent : UnityEvent<int> { }
+        public DropdownEvent onValueChanged = new DropdownEvent();
+        public List<OptionData> options = new List<OptionData>();
+        public Text captionText;
+        int valueValue;
+
+        public int value
+        {
+            get => valueValue;
+            set
+            {
+                if (value == valueValue || options.Count == 0) return;
+                valueValue = Mathf.Clamp(value, 0, options.Count - 1);
+                RefreshShownValue();
+                onValueChanged.Invoke(valueValue);
+            }
+        }
+
+        public void SetValueWithoutNotify(int value)
+        {
+            valueValue = value;
+            RefreshShownValue();
+        }
+
+        public void AddOptions(List<string> texts)
+        {
+            foreach (string t in texts) options.Add(new OptionData(t));
+        }
+
+        public void ClearOptions()
+        {
+            options.Clear();
+            valueValue = 0;
+        }
+
+        public void RefreshShownValue()
+        {
+            if (captionText != null && valueValue < options.Count) captionText.text = options[valueValue].text;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+[CollectionDefinition("engine", DisableParallelization = true)]
+public class EngineCollection
+{
+}
+
+/// <summary>
+/// Builds the start's scene afresh on an empty PlayerPrefs file of this test run.
+/// </summary>
+public static class TestScene
+{
+    [ModuleInitializer]
+    internal static void Init()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "durak-tests-" + Environment.ProcessId + ".json"));
+        Environment.SetEnvironmentVariable("DEBUG_LOG", "0");
+    }
+
+    public static GameObject Start(bool keepPrefs = false)
+    {
+        EngineLoop.Reset();
+        if (keepPrefs)
+        {
+            PlayerPrefs.Reload();
+        }
+        else
+        {
+            PlayerPrefs.DeleteAll();
+        }
+        GameObject root = Scene.Build();
+        EngineLoop.Run(0.5f);
+        return root;
+    }
+
+    public static string Cmd(string line)
+    {
+        return Commands.Run(line);
+    }
+}
