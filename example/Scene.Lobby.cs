@@ -11,17 +11,17 @@ public static partial class Scene
     {
         PanelLobby lobby = AddPanel<PanelLobby>("LobbyPanel", canvas);
         Transform content = lobby.transform.GetChild(0);
-        AddLocText("LobbyTitle", content, "lb_title");
+        AddLocText("LobbyTitle", content, "mm_multiplayer");
         lobby.btnCreate = AddButton("LobbyCreate", content, "lb_create");
         lobby.btnSettings = AddButton("LobbyRules", content, "lb_rules");
-        lobby.btnClose = AddButton("LobbyClose", content, "lb_close");
+        lobby.btnClose = AddButton("LobbyClose", content, "close");
         lobby.toggleShowPrivate = AddToggle("LobbyShowPrivate", content);
         AddLocText("LobbyShowPrivateLabel", lobby.toggleShowPrivate.transform, "lb_showprivate");
         lobby.tablesPanel = Node("LobbyTables", content).transform;
         lobby.tables = new List<ListedTableControl>();
         lobby.lobbyFirstRun = Node("LobbyFirstRun", content);
         AddLocText("LobbyFirstRunText", lobby.lobbyFirstRun.transform, "lb_firstrun");
-        AddButton("LobbyFirstRunOk", lobby.lobbyFirstRun.transform, "lb_ok").onClick.AddListener(() => lobby.lobbyFirstRun.SetActive(false));
+        AddButton("LobbyFirstRunOk", lobby.lobbyFirstRun.transform, "ok").onClick.AddListener(() => lobby.lobbyFirstRun.SetActive(false));
         lobby.lobbyFirstRun.SetActive(false);
 
         // The row prefab, kept out of sight: child 0 is the button holding name, count,
@@ -30,6 +30,7 @@ public static partial class Scene
         prefabs.SetActive(false);
         GameObject row = Node("ListedTable", prefabs.transform);
         row.AddComponent<ListedTableControl>();
+        row.AddComponent<ListedTableName>();
         GameObject rowButton = Node("ListedTableButton", row.transform);
         rowButton.AddComponent<Image>();
         rowButton.AddComponent<Button>();
@@ -46,7 +47,7 @@ public static partial class Scene
         lobby.password = AddInput("CreateTablePassword", content);
         lobby.btnChangeRules = AddButton("CreateTableRules", content, "lb_rules");
         lobby.btnStartGame = AddButton("CreateTableCreate", content, "lb_create");
-        lobby.btnCancelStartGame = AddButton("CreateTableCancel", content, "lb_cancel");
+        lobby.btnCancelStartGame = AddButton("CreateTableCancel", content, Key.cancel);
         lobby.startNetworkGamePanel = create;
 
         PanelJoinTable join = AddPanel<PanelJoinTable>("JoinTablePanel", canvas);
@@ -57,14 +58,14 @@ public static partial class Scene
         join.password = AddInput("JoinTablePassword", content);
         join.msg = AddText("JoinTableMsg", content);
         join.btnJoin = AddButton("JoinTableJoin", content, "lbj_join");
-        join.btnClose = AddButton("JoinTableClose", content, "lb_cancel");
+        join.btnClose = AddButton("JoinTableClose", content, Key.cancel);
 
         PanelWaiting waiting = AddPanel<PanelWaiting>("WaitingPanel", canvas);
         content = waiting.transform.GetChild(0);
         waiting.text = AddText("WaitingText", content);
         waiting.btnStart = AddButton("WaitingStart", content, "lbw_start");
         waiting.btnStart.gameObject.SetActive(false);
-        AddButton("WaitingCancel", content, "lb_cancel").onClick.AddListener(waiting.OnButtonCancelClick);
+        AddButton("WaitingCancel", content, Key.cancel).onClick.AddListener(waiting.OnButtonCancelClick);
 
         ClientManager client = Node("ClientManager", canvas).AddComponent<ClientManager>();
         client.serverAddress = "127.0.0.1";
@@ -74,5 +75,14 @@ public static partial class Scene
         gm.lobbyPanel = lobby;
         gm.joinTablePanel = join;
         gm.waitingPanel = waiting;
+    }
+
+    // Names a listed row's button after its table, so that `click Table<id>` finds it.
+    class ListedTableName : MonoBehaviour
+    {
+        void Start()
+        {
+            transform.GetChild(0).name = "Table" + GetComponent<ListedTableControl>().tableId;
+        }
     }
 }

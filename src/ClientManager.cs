@@ -26,15 +26,20 @@ public class ClientManager : MonoBehaviour
         GameManager.instance.waitingPanel.Show(4, true);
         client = new NetworkClient();
         client.RegisterHandler(MsgType.Connect, OnConnected);
-        client.RegisterHandler(MsgType.Disconnect, netMsg => GameManager.instance.waitingPanel.Show(2, false));
-        client.RegisterHandler(MsgType.Error, netMsg => GameManager.instance.waitingPanel.Show(5, false));
+        client.RegisterHandler(MsgType.Disconnect, netMsg => Show(2));
+        client.RegisterHandler(MsgType.Error, netMsg => Show(5));
         client.RegisterHandler(ServerMessage.TABLE_LIST, netMsg => GameManager.instance.lobbyPanel.AddListedTable(netMsg.ReadMessage<ServerMessage.TableList>()));
         client.RegisterHandler(ServerMessage.TABLE_STATE, netMsg => GameManager.instance.lobbyPanel.ChangeTable(netMsg.ReadMessage<ServerMessage.TableState>()));
         client.RegisterHandler(ServerMessage.WAITING_OPPONENTS, OnWaitingOpponents);
         client.RegisterHandler(ServerMessage.WRONG_VERSION, OnWrongVersion);
-        client.RegisterHandler(ServerMessage.JOIN_ERROR, netMsg => GameManager.instance.waitingPanel.Show(6, false));
+        client.RegisterHandler(ServerMessage.JOIN_ERROR, netMsg => Show(6));
         client.RegisterHandler(ServerMessage.DISCONNECT_BY_TIMEOUT, OnDisconnectByTimeout);
         client.Connect(serverAddress, port);
+    }
+
+    void Show(int msgId)
+    {
+        GameManager.instance.waitingPanel.Show(msgId, false);
     }
 
     void OnConnected(NetworkMessage netMsg)
@@ -55,12 +60,14 @@ public class ClientManager : MonoBehaviour
     void OnWrongVersion(NetworkMessage netMsg)
     {
         StopNetworkConnection();
-        GameManager.instance.waitingPanel.Show(3, false);
+        Show(3);
     }
 
     void OnDisconnectByTimeout(NetworkMessage netMsg)
     {
+        // The end message lies on the board, where the player sat.
         GameManager.instance.waitingPanel.Deactivate();
+        GameManager.instance.gameBoardPanel.Open();
         GameManager.instance.msgEndGame.gameObject.SetActive(true);
         GameManager.instance.msgEndGame.ShowDisconnectByTimeout();
     }

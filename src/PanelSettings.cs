@@ -54,10 +54,11 @@ public class PanelSettings : PanelControl
     }
 
     /// <summary>
-    /// Shows the stored values, on the preferences page.
+    /// Shows the stored values, on the preferences page, with no rule changed yet.
     /// </summary>
     public override void Activate()
     {
+        isRulesChanged = false;
         tglSound.SetIsOnWithoutNotify(Tools.GetBoolPlayerPref(Key.sound));
         tglPowerSaving.SetIsOnWithoutNotify(Tools.GetBoolPlayerPref(Key.powerSaving));
         tglAutoTurn.SetIsOnWithoutNotify(Tools.GetBoolPlayerPref(Key.isAutoTurn));

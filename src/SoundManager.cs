@@ -1,11 +1,45 @@
 using UnityEngine;
 
+/// <summary>
+/// Plays the game's sounds unless the sound preference is off.
+/// </summary>
 public class SoundManager : MonoBehaviour
 {
     public static SoundManager instance;
 
-    public void PlaySoundDeal() { }
-    public void PlayPass() { }
-    public void PlayWinSound() { }
-    public void PlayLoseSound() { }
+    public AudioSource source;
+    public AudioClip deal, pass, win, lose;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    public void PlaySoundDeal()
+    {
+        Play(deal);
+    }
+
+    public void PlayPass()
+    {
+        Play(pass);
+    }
+
+    public void PlayWinSound()
+    {
+        Play(win);
+    }
+
+    public void PlayLoseSound()
+    {
+        Play(lose);
+    }
+
+    void Play(AudioClip clip)
+    {
+        if (Tools.GetBoolPlayerPref(Key.sound))
+        {
+            source.PlayOneShot(clip);
+        }
+    }
 }

@@ -93,6 +93,7 @@ namespace GameServer
                 while (true)
                 {
                     TcpClient tcp = await listener.AcceptTcpClientAsync();
+                    tcp.NoDelay = true;
                     Client c = new Client { tcp = tcp, stream = tcp.GetStream() };
                     lock (this) clients.Add(c);
                     _ = Task.Run(() => Receive(c));

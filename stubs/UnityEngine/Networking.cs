@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
@@ -56,8 +57,9 @@ namespace UnityEngine.Networking
     public class NetworkClient
     {
         // Received messages and events wait here for the frame loop (main thread).
-        static readonly Queue<(NetworkClient, TcpClient, NetworkMessage)> queue = new Queue<(NetworkClient, TcpClient, NetworkMessage)>();
+        static readonly Queue<Action> queue = new Queue<Action>();
         static readonly List<NetworkClient> all = new List<NetworkClient>();
+        static bool isAwaiting;
 
         static NetworkClient()
         {
@@ -77,52 +79,63 @@ namespace UnityEngine.Networking
         public void Connect(string address, int port)
         {
             Disconnect();
-            TcpClient t = tcp = new TcpClient();
+            isAwaiting = true;
+            TcpClient t = tcp = new TcpClient { NoDelay = true };
             all.Add(this);
             Task.Run(async () =>
             {
                 try { await t.ConnectAsync(address, port); }
-                catch (Exception) { Post(t, MsgType.Error); return; }
-                Post(t, MsgType.Connect);
+                catch (Exception) { Post(t, MsgType.Error, null); return; }
+                Post(t, MsgType.Connect, null);
                 NetworkMessage m;
-                while ((m = NetFrame.Read(t.GetStream())) != null) Post(t, m);
-                Post(t, MsgType.Disconnect);
+                while ((m = NetFrame.Read(t.GetStream())) != null) Post(t, m.msgType, m);
+                Post(t, MsgType.Disconnect, null);
             });
         }
 
-        void Post(TcpClient t, short type) => Post(t, new NetworkMessage { msgType = type });
-
-        void Post(TcpClient t, NetworkMessage m)
+        // Handled only while the connection it came from is still this client's.
+        void Post(TcpClient t, short type, NetworkMessage m)
         {
-            lock (queue) queue.Enqueue((this, t, m));
+            lock (queue)
+            {
+                queue.Enqueue(() =>
+                {
+                    if (t != tcp) return;
+                    if (type == MsgType.Connect)
+                    {
+                        stream = t.GetStream();
+                        isConnected = true;
+                    }
+                    else if (m == null) Disconnect();
+                    if (handlers.TryGetValue(type, out NetworkMessageDelegate h)) h(m ?? new NetworkMessage { msgType = type });
+                });
+                Monitor.PulseAll(queue);
+            }
         }
 
+        // Game time costs no waiting, but the server answers in real time: the first frame after a
+        // connect or a send waits for the answer, until no more comes for 20 ms.
         static void Poll()
         {
+            lock (queue)
+                if (isAwaiting && (queue.Count > 0 || Monitor.Wait(queue, 200)))
+                    while (Monitor.Wait(queue, 20)) { }
+            isAwaiting = false;
             while (true)
             {
-                (NetworkClient c, TcpClient t, NetworkMessage m) e;
+                Action a;
                 lock (queue)
                 {
                     if (queue.Count == 0) return;
-                    e = queue.Dequeue();
+                    a = queue.Dequeue();
                 }
-                if (e.t != e.c.tcp) continue;
-                if (e.m.msgType == MsgType.Connect)
-                {
-                    e.c.stream = e.t.GetStream();
-                    e.c.isConnected = true;
-                }
-                else if (e.m.msgType == MsgType.Disconnect || e.m.msgType == MsgType.Error)
-                {
-                    e.c.Disconnect();
-                }
-                if (e.c.handlers.TryGetValue(e.m.msgType, out NetworkMessageDelegate h)) h(e.m);
+                a();
             }
         }
 
         public bool Send(short msgType, MessageBase msg)
         {
+            isAwaiting = stream != null;
             return stream != null && NetFrame.Write(stream, msgType, JsonUtility.ToJson(msg));
         }
 
