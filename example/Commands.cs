@@ -142,8 +142,12 @@ public static class Commands
         Dropdown dropdown = t.GetComponent<Dropdown>();
         if (button != null)
         {
-            Text label = t.GetComponentInChildren<Text>();
-            sb.AppendLine("[" + t.name + "] " + (label != null ? label.text : "") + (button.IsInteractable() ? "" : " (disabled)"));
+            List<string> labels = new List<string>();
+            foreach (Text label in t.GetComponentsInChildren<Text>())
+            {
+                labels.Add(label.text);
+            }
+            sb.AppendLine("[" + t.name + "] " + string.Join(" | ", labels) + (button.IsInteractable() ? "" : " (disabled)"));
             return;
         }
         if (input != null)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // The settings' part of the scene: the preferences page and the rules page with the RuleControl.
@@ -53,22 +52,11 @@ public static partial class Scene
     static Dropdown LabeledDropdown(string name, Transform parent, string key, params string[] options)
     {
         Dropdown dropdown = AddDropdown(name, parent, options.Length);
-        dropdown.gameObject.AddComponent<NextOption>();
         AddLocText(name + "Label", dropdown.transform, key);
         for (int i = 0; i < options.Length; i++)
         {
             dropdown.options[i].text = options[i];
         }
         return dropdown;
-    }
-
-    // A click on a dropdown picks its next option: the list that the engine would open.
-    class NextOption : MonoBehaviour, IPointerClickHandler
-    {
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            Dropdown dropdown = GetComponent<Dropdown>();
-            dropdown.value = (dropdown.value + 1) % dropdown.options.Count;
-        }
     }
 }

@@ -36,6 +36,7 @@ public class SettingsTests
             Assert.True(Array.IndexOf(Const.RANKS, HumanCards[i - 1].card.rank) <= Array.IndexOf(Const.RANKS, HumanCards[i].card.rank));
         }
         Assert.Equal(2, GM.playPile.cardControls.FindAll(c => c.gameObject.activeSelf).Count);
+        Assert.False(SoundManager.instance.source.isPlaying);
 
         TestScene.Start(true);
         Assert.True(GM.isLandscapeOrientation);
@@ -50,6 +51,9 @@ public class SettingsTests
         Assert.Contains("ddAnimationSpeed: Normal", s);
         TestScene.Cmd("click tglLandscape");
         Assert.Equal(radius, GM.hands[0].radius);
+        TestScene.Cmd("click tglSound");
+        SoundManager.instance.PlayPass();
+        Assert.True(SoundManager.instance.source.isPlaying);
     }
 
     [Fact]

@@ -15,17 +15,17 @@ namespace UnityEngine
 
     public class AudioClip : Object { }
 
-    // Plays nothing.
+    // Plays nothing; isPlaying tells that a clip was started and not stopped.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1;
         public bool mute, loop;
-        public bool isPlaying => false;
-        public void Play() { }
-        public void Stop() { }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public void PlayOneShot(AudioClip clip) { isPlaying = true; }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { isPlaying = true; }
     }
 
     public class CanvasGroup : Behaviour

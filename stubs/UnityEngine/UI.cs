@@ -100,7 +100,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : Selectable
+    // A click stands for opening the list and picking the next option.
+    public class Dropdown : Selectable, IPointerClickHandler
     {
         public class OptionData
         {
@@ -143,6 +144,11 @@ namespace UnityEngine.UI
         {
             options.Clear();
             valueValue = 0;
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && IsInteractable() && options.Count > 0) value = (value + 1) % options.Count;
         }
 
         public void RefreshShownValue()
