@@ -56,7 +56,6 @@ public static partial class Scene
         AddLocText("JoinTableRulesTitle", content, "lbj_differences");
         join.compareText = AddText("JoinTableRules", content);
         join.password = AddInput("JoinTablePassword", content);
-        join.msg = AddText("JoinTableMsg", content);
         join.btnJoin = AddButton("JoinTableJoin", content, "lbj_join");
         join.btnClose = AddButton("JoinTableClose", content, Key.cancel);
 

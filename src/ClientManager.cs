@@ -10,8 +10,8 @@ public class ClientManager : MonoBehaviour
     public static ClientManager instance;
     public NetworkClient client;
     public bool isDefault;
-    public string serverAddress = "127.0.0.1";
-    public int port = 7777;
+    public string serverAddress;
+    public int port;
 
     bool isCreator;
 
@@ -76,7 +76,7 @@ public class ClientManager : MonoBehaviour
     {
         isDefault = _isDefault;
         isCreator = false;
-        client.Send(ClientMessage.JOIN_TABLE, new ClientMessage.JoinTable { tableId = tableId, isDefault = _isDefault });
+        client.Send(ClientMessage.JOIN_TABLE, new ClientMessage.JoinTable { tableId = tableId });
     }
 
     public void SendCreateTable(string name, string password)

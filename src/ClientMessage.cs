@@ -17,7 +17,6 @@ public class ClientMessage
     public class JoinTable : MessageBase
     {
         public int tableId;
-        public bool isDefault;
     }
 
     public class CreateTable : MessageBase

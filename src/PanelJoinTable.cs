@@ -10,7 +10,6 @@ public class PanelJoinTable : PanelControl
     public Text tableName;
     public Text compareText;
     public InputField password;
-    public Text msg;
     public Button btnJoin;
     public Button btnClose;
 
@@ -29,7 +28,6 @@ public class PanelJoinTable : PanelControl
         compareText.text = table.compareText;
         password.text = string.Empty;
         password.gameObject.SetActive(table.password != string.Empty);
-        msg.text = string.Empty;
         Open();
     }
 
@@ -37,7 +35,6 @@ public class PanelJoinTable : PanelControl
     {
         if (password.text != table.password)
         {
-            msg.text = LocalizationManager.instance.GetLocalizedValue("lbj_wrongpassword");
             return;
         }
         Close();

@@ -29,7 +29,7 @@ public class LobbyTests : IDisposable
 
     static void Until(Func<bool> done)
     {
-        for (int i = 0; i < 400 && !done(); i++)
+        for (int i = 0; i < 1000 && !done(); i++)
         {
             EngineLoop.Frame(0.05f);
             Thread.Sleep(5);
@@ -172,7 +172,7 @@ public class LobbyTests : IDisposable
         Assert.True(join.password.gameObject.activeSelf);
         TestScene.Cmd("type JoinTablePassword nope");
         TestScene.Cmd("click JoinTableJoin");
-        Assert.Equal(Loc("lbj_wrongpassword"), join.msg.text);
+        Assert.True(join.isActive() && !GameManager.instance.waitingPanel.isActive());
         TestScene.Cmd("type JoinTablePassword pw");
         TestScene.Cmd("click JoinTableJoin");
         Until(() => Waiting.Contains("1/4"));

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -17,7 +18,7 @@ namespace GameServer
             public int id;
             public string name, password;
             public RuleSet ruleSet;
-            public bool isDefault, started;
+            public bool isDefault;
             public List<Client> seats = new List<Client>();
         }
 
@@ -96,7 +97,7 @@ namespace GameServer
                     tcp.NoDelay = true;
                     Client c = new Client { tcp = tcp, stream = tcp.GetStream() };
                     lock (this) clients.Add(c);
-                    _ = Task.Run(() => Receive(c));
+                    new Thread(() => Receive(c)) { IsBackground = true }.Start();
                 }
             }
             catch (Exception) { }
@@ -132,7 +133,7 @@ namespace GameServer
             {
                 Leave(c);
                 Table t = tables.Find(x => x.id == m.ReadMessage<ClientMessage.JoinTable>().tableId);
-                if (t == null || t.started || t.seats.Count >= t.ruleSet.nPlayers)
+                if (t == null || t.seats.Count >= t.ruleSet.nPlayers)
                 {
                     Send(c, ServerMessage.JOIN_ERROR, new ServerMessage.Empty());
                     return;
@@ -155,11 +156,10 @@ namespace GameServer
             {
                 Leave(c);
             }
-            else if (m.msgType == ClientMessage.START_CUSTOM_GAME && c.table != null && !c.table.started)
+            else if (m.msgType == ClientMessage.START_CUSTOM_GAME && c.table != null)
             {
                 // Nobody can make a move here, so the seated players are removed after the timeout.
                 Table t = c.table;
-                t.started = true;
                 Client[] seated = t.seats.ToArray();
                 Task.Delay(TimeSpan.FromSeconds(timeout)).ContinueWith(_ =>
                 {
@@ -195,13 +195,11 @@ namespace GameServer
         {
             bool isClosed = !t.isDefault && t.seats.Count == 0;
             if (isClosed) tables.Remove(t);
-            if (t.seats.Count == 0) t.started = false;
             ServerMessage.TableState state = new ServerMessage.TableState { tableId = t.id, isClosed = isClosed, nActivePlayers = t.seats.Count };
             foreach (Client l in clients)
                 if (l.gameType == t.ruleSet.gameType) Send(l, ServerMessage.TABLE_STATE, state);
-            if (!t.started)
-                foreach (Client s in t.seats)
-                    Send(s, ServerMessage.WAITING_OPPONENTS, new ServerMessage.WaitingOpponents { nActivePlayers = t.seats.Count, nPlayers = t.ruleSet.nPlayers });
+            foreach (Client s in t.seats)
+                Send(s, ServerMessage.WAITING_OPPONENTS, new ServerMessage.WaitingOpponents { nActivePlayers = t.seats.Count, nPlayers = t.ruleSet.nPlayers });
         }
 
         static ServerMessage.TableList List(Table t)

@@ -14,11 +14,8 @@ namespace UnityEngine
         public override string name { get => go.name; set => go.name = value; }
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 
         internal virtual void Kill()
         {
@@ -61,18 +58,19 @@ namespace UnityEngine
             set => localPosition = parentT == null ? value : value - parentT.position;
         }
 
-        public Transform parent { get => parentT; set => SetParent(value); }
+        public Transform parent => parentT;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform p) => SetParent(p, true);
 
-        // Keeps localPosition in either case.
         public void SetParent(Transform p, bool worldPositionStays)
         {
+            Vector3 world = position;
             Detach();
             parentT = p;
             if (p != null) p.children.Add(this);
+            if (worldPositionStays) position = world;
             go.Refresh();
         }
 
@@ -81,8 +79,6 @@ namespace UnityEngine
             if (parentT != null) parentT.children.Remove(this);
             parentT = null;
         }
-
-        public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
 
         public void SetSiblingIndex(int index)
         {
@@ -93,18 +89,6 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        // A path of child names separated by '/'.
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                t = t.children.Find(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
 
         public Vector3 InverseTransformPoint(Vector3 point) => point - position;
 

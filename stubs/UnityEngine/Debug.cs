@@ -12,8 +12,8 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write("", message); }
-        public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
+        // Written even when DEBUG_LOG is "0".
+        public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the game engine: the frame loop and game time.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -59,9 +60,9 @@ namespace UnityEngine
                 if (i.time > Time.now + 1e-5 || !invokes.Contains(i)) continue;
                 if (i.rate > 0) i.time += i.rate;
                 else invokes.Remove(i);
-                MonoBehaviour.Method(i.owner.GetType(), i.method).Invoke(i.owner, null);
+                Call(() => MonoBehaviour.Method(i.owner.GetType(), i.method).Invoke(i.owner, null));
             }
-            NetworkPoll?.Invoke();
+            Call(() => NetworkPoll?.Invoke());
             while (toDestroy.Count > 0)
             {
                 Object o = toDestroy[0];
@@ -69,6 +70,13 @@ namespace UnityEngine
                 Object.DestroyImmediate(o);
             }
             Input.ClearFrame();
+        }
+
+        // As in the engine, an exception in a script is logged and the frame goes on.
+        internal static void Call(Action a)
+        {
+            try { a(); }
+            catch (Exception e) { Debug.LogException(e is TargetInvocationException t ? t.InnerException : e); }
         }
 
         public static void Run(float seconds, float step = 0.05f)

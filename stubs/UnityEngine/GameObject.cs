@@ -10,15 +10,12 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         readonly RectTransform rectTransform;
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             rectTransform = new RectTransform { go = this };
-            this.components.Add(rectTransform);
+            components.Add(rectTransform);
             EngineLoop.objects.Add(this);
-            foreach (Type t in components) AddComponent(t);
         }
 
         public Transform transform => rectTransform;
@@ -66,13 +63,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (Component c in components) if (c is T t) list.Add(t);
-            return list.ToArray();
-        }
-
         // The object itself is always searched; children only when active, unless includeInactive.
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
@@ -94,16 +84,6 @@ namespace UnityEngine
                 if (includeInactive || child.gameObject.activeSelf) child.gameObject.Collect(list, includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = rectTransform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-
         public static GameObject Find(string name)
         {
             foreach (GameObject g in EngineLoop.objects)
@@ -111,7 +91,7 @@ namespace UnityEngine
             return null;
         }
 
-        // Removes the object and its children at once, with OnDisable and OnDestroy.
+        // Removes the object and its children at once.
         internal void Kill(bool detach)
         {
             if (destroyed) return;

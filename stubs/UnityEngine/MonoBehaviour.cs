@@ -29,7 +29,8 @@ namespace UnityEngine
         // Runs to the next yield and notes what it waits for.
         internal void Step()
         {
-            bool more = routine.MoveNext();
+            bool more = false;
+            EngineLoop.Call(() => more = routine.MoveNext());
             if (done) return;
             if (!more) { Stop(); return; }
             object y = routine.Current;
@@ -71,9 +72,9 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
-        internal void Send(string message) => Method(GetType(), message)?.Invoke(this, null);
+        internal void Send(string message) => EngineLoop.Call(() => Method(GetType(), message)?.Invoke(this, null));
 
-        // Awake on first being active in the hierarchy, OnEnable/OnDisable as that or enabled changes.
+        // Awake on first being active in the hierarchy; live (Start, Update) while active and enabled.
         internal void Refresh()
         {
             if (destroyed) return;
@@ -86,25 +87,15 @@ namespace UnityEngine
                 active = go.activeInHierarchy;
             }
             bool on = active && enabledValue;
-            if (on && !live)
-            {
-                live = true;
-                Send("OnEnable");
-                if (!started) EngineLoop.toStart.Add(this);
-            }
-            else if (!on && live)
-            {
-                live = false;
-                Send("OnDisable");
-            }
+            if (on && !live && !started) EngineLoop.toStart.Add(this);
+            live = on;
             if (!active) StopAllCoroutines();
         }
 
         internal override void Kill()
         {
             if (destroyed) return;
-            if (live) { live = false; Send("OnDisable"); }
-            if (awoken) Send("OnDestroy");
+            live = false;
             StopAllCoroutines();
             CancelInvoke();
             EngineLoop.behaviours.Remove(this);
@@ -125,13 +116,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.ToArray()) if (c.routine == routine) c.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray()) c.Stop();
@@ -145,8 +129,5 @@ namespace UnityEngine
         }
 
         public void CancelInvoke() => EngineLoop.invokes.RemoveAll(i => i.owner == (object)this);
-        public void CancelInvoke(string methodName) => EngineLoop.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-        public bool IsInvoking() => EngineLoop.invokes.Exists(i => i.owner == (object)this);
-        public bool IsInvoking(string methodName) => EngineLoop.invokes.Exists(i => i.owner == (object)this && i.method == methodName);
     }
 }

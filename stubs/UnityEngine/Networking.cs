@@ -5,7 +5,6 @@ using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
@@ -18,7 +17,7 @@ namespace UnityEngine.Networking
     {
         public short msgType;
         public string json;
-        public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new() => JsonUtility.FromJson<TMsg>(json) ?? new TMsg();
+        public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new() => JsonUtility.FromJson<TMsg>(json);
     }
 
     public class MsgType { public const short Connect = 32, Disconnect = 33, Error = 34; }
@@ -82,15 +81,16 @@ namespace UnityEngine.Networking
             isAwaiting = true;
             TcpClient t = tcp = new TcpClient { NoDelay = true };
             all.Add(this);
-            Task.Run(async () =>
+            // A thread of its own: blocking reads on pool threads would starve the pool.
+            new Thread(() =>
             {
-                try { await t.ConnectAsync(address, port); }
+                try { t.Connect(address, port); }
                 catch (Exception) { Post(t, MsgType.Error, null); return; }
                 Post(t, MsgType.Connect, null);
                 NetworkMessage m;
                 while ((m = NetFrame.Read(t.GetStream())) != null) Post(t, m.msgType, m);
                 Post(t, MsgType.Disconnect, null);
-            });
+            }) { IsBackground = true }.Start();
         }
 
         // Handled only while the connection it came from is still this client's.
@@ -135,7 +135,7 @@ namespace UnityEngine.Networking
 
         public bool Send(short msgType, MessageBase msg)
         {
-            isAwaiting = stream != null;
+            isAwaiting |= stream != null;
             return stream != null && NetFrame.Write(stream, msgType, JsonUtility.ToJson(msg));
         }
 

@@ -32,29 +32,17 @@ namespace UnityEngine
             else if (obj != null) obj.destroyed = true;
         }
 
-        public static void DontDestroyOnLoad(Object obj) { }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();
             foreach (GameObject g in EngineLoop.objects.ToArray())
-                if (includeInactive || g.activeInHierarchy)
+                if (g.activeInHierarchy)
                 {
                     if (g is T tg) list.Add(tg);
                     foreach (Component c in g.components) if (c is T t) list.Add(t);
                 }
             return list.ToArray();
         }
-
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Instantiate(original, parent);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {

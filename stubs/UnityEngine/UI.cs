@@ -15,7 +15,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
@@ -23,7 +22,6 @@ namespace UnityEngine.UI
         Sprite overrideSpriteValue;
         public Sprite sprite;
         public Sprite overrideSprite { get => overrideSpriteValue != null ? overrideSpriteValue : sprite; set => overrideSpriteValue = value; }
-        public float fillAmount = 1;
     }
 
     public class Selectable : MonoBehaviour
@@ -37,7 +35,6 @@ namespace UnityEngine.UI
             {
                 CanvasGroup g = t.GetComponent<CanvasGroup>();
                 if (g != null && !g.interactable) return false;
-                if (g != null && g.ignoreParentGroups) break;
             }
             return interactable;
         }
@@ -81,23 +78,11 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
         public class SubmitEvent : UnityEvent<string> { }
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
         string textValue = "";
 
-        public string text
-        {
-            get => textValue;
-            set
-            {
-                value ??= "";
-                if (textValue == value) return;
-                textValue = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public string text { get => textValue; set => textValue = value ?? ""; }
     }
 
     // A click stands for opening the list and picking the next option.
@@ -106,8 +91,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
         }
 
@@ -133,17 +116,6 @@ namespace UnityEngine.UI
         {
             valueValue = value;
             RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> texts)
-        {
-            foreach (string t in texts) options.Add(new OptionData(t));
-        }
-
-        public void ClearOptions()
-        {
-            options.Clear();
-            valueValue = 0;
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
