@@ -99,7 +99,6 @@ public static class Commands
             return "no input field " + name;
         }
         input.text = text;
-        input.onEndEdit.Invoke(text);
         return Settle();
     }
 

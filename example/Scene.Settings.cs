@@ -51,12 +51,8 @@ public static partial class Scene
     // Option texts: numbers, or localization keys that PanelSettings translates.
     static Dropdown LabeledDropdown(string name, Transform parent, string key, params string[] options)
     {
-        Dropdown dropdown = AddDropdown(name, parent, options.Length);
+        Dropdown dropdown = AddDropdown(name, parent, options);
         AddLocText(name + "Label", dropdown.transform, key);
-        for (int i = 0; i < options.Length; i++)
-        {
-            dropdown.options[i].text = options[i];
-        }
         return dropdown;
     }
 }

@@ -60,17 +60,15 @@ public static partial class Scene
         return go.AddComponent<InputField>();
     }
 
-    public static Dropdown AddDropdown(string name, Transform parent, int nOptions)
+    public static Dropdown AddDropdown(string name, Transform parent, string[] options)
     {
         GameObject go = Node(name, parent);
         go.AddComponent<Image>();
         Dropdown d = go.AddComponent<Dropdown>();
-        d.captionText = AddText("Label", go.transform);
-        for (int i = 0; i < nOptions; i++)
+        foreach (string option in options)
         {
-            d.options.Add(new Dropdown.OptionData(i.ToString()));
+            d.options.Add(new Dropdown.OptionData(option));
         }
-        d.RefreshShownValue();
         return d;
     }
 

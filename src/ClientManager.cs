@@ -102,7 +102,7 @@ public class ClientManager : MonoBehaviour
     /// </summary>
     public void CancelWaiting()
     {
-        if (client != null && client.isConnected)
+        if (client.isConnected)
         {
             SendLeaveTable(true);
         }

@@ -184,7 +184,7 @@ public class GameEngine : MonoBehaviour
 
     /// <summary>
     /// Attackers in the order they are asked: the player before the defender, then the others
-    /// from the defender on; with attackOnlyNeighbors only the defender's two neighbours.
+    /// from the defender's next on; with attackOnlyNeighbors only the defender's two neighbours.
     /// </summary>
     List<Player> Attackers()
     {
@@ -242,7 +242,6 @@ public class GameEngine : MonoBehaviour
         if (state == State.FirstAtack)
         {
             epaulets = card.rank;
-            firstAttacker = attacker;
         }
         else if (card.rank != epaulets)
         {
@@ -420,8 +419,7 @@ public class GameEngine : MonoBehaviour
         isDealing = true;
         table.Reshuffle(player);
         yield return new WaitForSeconds(1.5f);
-        StopAllCoroutines();
-        StartCoroutine(Deal());
+        StartNextGameNotCoroutine();
     }
 
     public bool IsDeckOver()
@@ -462,10 +460,7 @@ public class GameEngine : MonoBehaviour
 
         List<Pile> piles = new List<Pile> { playPile, discardPile, trumpPile, attackPile, defPile };
         string[] keys = { "savePlayPile", "saveDiscardPile", "saveTrumpPile", "saveAtackPile", "saveDefPile" };
-        for (int i = 0; i < startPlayers.Count; i++)
-        {
-            piles.Add(startPlayers[i]);
-        }
+        piles.AddRange(startPlayers);
         for (int i = 0; i < piles.Count; i++)
         {
             string saved = PlayerPrefs.GetString(i < keys.Length ? keys[i] : "savePlayer" + (i - keys.Length));

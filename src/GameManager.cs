@@ -85,7 +85,7 @@ public class GameManager : MonoBehaviour
 
     public bool isMultiplayer()
     {
-        return ClientManager.instance != null && ClientManager.instance.client != null && ClientManager.instance.client.isConnected;
+        return ClientManager.instance.client != null && ClientManager.instance.client.isConnected;
     }
 
     public void ApplyOrientation()

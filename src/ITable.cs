@@ -13,5 +13,4 @@ public interface ITable
     void ChangeState(bool setPlayerActive, Player queuePlayer, State state, Player defender, bool isTransferAvailable);
     void PlaySound(bool wasPass, State newGameState);
     void EndRound(State state, Player playerDurak, bool isEpaulettes);
-    bool isCardHigher(Card atackCard, Card defCard);
 }

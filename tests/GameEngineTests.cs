@@ -26,7 +26,6 @@ public class GameEngineTests
         public void ChangeState(bool setPlayerActive, Player q, State s, Player d, bool t) { nChanges++; queue = q; state = s; defender = d; isTransfer = t; }
         public void PlaySound(bool wasPass, State newGameState) { }
         public void EndRound(State s, Player playerDurak, bool e) { isEnded = true; durak = playerDurak; isEpaulettes = e; }
-        public bool isCardHigher(Card atackCard, Card defCard) { return false; }
     }
 
     GameEngine engine;

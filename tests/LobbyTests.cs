@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 
 [Collection("engine")]
 public class LobbyTests : IDisposable
@@ -25,16 +25,6 @@ public class LobbyTests : IDisposable
     {
         server?.Stop();
         Environment.SetEnvironmentVariable("GAME_SERVER_PORT", null);
-    }
-
-    static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 1000 && !done(); i++)
-        {
-            EngineLoop.Frame(0.05f);
-            Thread.Sleep(5);
-        }
-        Assert.True(done());
     }
 
     static string Loc(string key) => LocalizationManager.instance.GetLocalizedValue(key);
@@ -221,9 +211,7 @@ public class LobbyTests : IDisposable
         Until(() => Waiting == Loc("lbw_connectionfailed"));
 
         Serve(minVersion: 1.1f);
-        TestScene.Start();
-        PlayerPrefs.SetString(Key.playerName, "Tester");
-        TestScene.Cmd("click btnMultiplayer");
+        OpenLobby(0);
         Until(() => Waiting == Loc("lbw_wrongversion"));
         Assert.False(GameManager.instance.isMultiplayer());
     }

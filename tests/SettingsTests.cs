@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 [Collection("engine")]
 public class SettingsTests
@@ -81,16 +81,6 @@ public class SettingsTests
         Assert.True(rules.attackOnlyNeighbors);
         Assert.Equal(2, GM.singleTable.gameEngine.startPlayers.Count);
         Assert.Equal(56, GM.Table().cardControlArray.Length);
-    }
-
-    static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 400 && !done(); i++)
-        {
-            EngineLoop.Frame(0.05f);
-            Thread.Sleep(5);
-        }
-        Assert.True(done());
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -40,5 +41,16 @@ public static class TestScene
     public static string Cmd(string line)
     {
         return Commands.Run(line);
+    }
+
+    // Frames with a little real time between them, for the server's answers, until done.
+    public static void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 1000 && !done(); i++)
+        {
+            EngineLoop.Frame(0.05f);
+            Thread.Sleep(5);
+        }
+        Assert.True(done());
     }
 }

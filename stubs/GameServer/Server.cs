@@ -50,7 +50,7 @@ namespace GameServer
         int lastId;
 
         // A default table for every game type; types 20 and 21 both list under type 2.
-        public Server(float minVersion = 0, float timeout = 30)
+        public Server(float minVersion, float timeout)
         {
             this.minVersion = minVersion;
             this.timeout = timeout;

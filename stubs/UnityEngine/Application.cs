@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public enum SystemLanguage { Czech = 7, English = 10, Russian = 30, Unknown = 42 }
+    public enum SystemLanguage { Czech = 7, English = 10, Russian = 30 }
 
     public static class Application
     {

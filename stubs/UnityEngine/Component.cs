@@ -27,20 +27,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        internal bool enabledValue = true;
-
-        public bool enabled
-        {
-            get => enabledValue;
-            set
-            {
-                if (enabledValue == value) return;
-                enabledValue = value;
-                if (this is MonoBehaviour m) m.Refresh();
-            }
-        }
-
-        public bool isActiveAndEnabled => enabledValue && go.activeInHierarchy;
+        public bool isActiveAndEnabled => go.activeInHierarchy;
     }
 
     public class Transform : Component, IEnumerable

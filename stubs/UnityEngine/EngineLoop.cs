@@ -88,8 +88,6 @@ namespace UnityEngine
         // Destroys every object at once and clears all queues and the game time.
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToArray())
-                if (g.transform.parent == null) g.Kill(true);
             foreach (GameObject g in objects.ToArray()) g.Kill(true);
             objects.Clear(); behaviours.Clear(); toStart.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
             Time.now = 0; Time.deltaTime = 0; Time.frameCount = 0;

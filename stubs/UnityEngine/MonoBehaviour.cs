@@ -6,15 +6,13 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -74,7 +72,7 @@ namespace UnityEngine
 
         internal void Send(string message) => EngineLoop.Call(() => Method(GetType(), message)?.Invoke(this, null));
 
-        // Awake on first being active in the hierarchy; live (Start, Update) while active and enabled.
+        // Awake on first being active in the hierarchy; live (Start, Update) while active.
         internal void Refresh()
         {
             if (destroyed) return;
@@ -86,9 +84,8 @@ namespace UnityEngine
                 if (destroyed) return;
                 active = go.activeInHierarchy;
             }
-            bool on = active && enabledValue;
-            if (on && !live && !started) EngineLoop.toStart.Add(this);
-            live = on;
+            if (active && !live && !started) EngineLoop.toStart.Add(this);
+            live = active;
             if (!active) StopAllCoroutines();
         }
 

@@ -10,14 +10,12 @@ namespace UnityEngine.UI
         public virtual Color color { get; set; } = Color.white;
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public virtual string text { get; set; } = "";
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         Sprite overrideSpriteValue;
         public Sprite sprite;
@@ -78,8 +76,6 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string> { }
-        public SubmitEvent onEndEdit = new SubmitEvent();
         string textValue = "";
 
         public string text { get => textValue; set => textValue = value ?? ""; }
@@ -97,7 +93,6 @@ namespace UnityEngine.UI
         public class DropdownEvent : UnityEvent<int> { }
         public DropdownEvent onValueChanged = new DropdownEvent();
         public List<OptionData> options = new List<OptionData>();
-        public Text captionText;
         int valueValue;
 
         public int value
@@ -107,25 +102,15 @@ namespace UnityEngine.UI
             {
                 if (value == valueValue || options.Count == 0) return;
                 valueValue = Mathf.Clamp(value, 0, options.Count - 1);
-                RefreshShownValue();
                 onValueChanged.Invoke(valueValue);
             }
         }
 
-        public void SetValueWithoutNotify(int value)
-        {
-            valueValue = value;
-            RefreshShownValue();
-        }
+        public void SetValueWithoutNotify(int value) => valueValue = value;
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (isActiveAndEnabled && IsInteractable() && options.Count > 0) value = (value + 1) % options.Count;
-        }
-
-        public void RefreshShownValue()
-        {
-            if (captionText != null && valueValue < options.Count) captionText.text = options[valueValue].text;
         }
     }
 }
