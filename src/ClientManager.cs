@@ -68,7 +68,6 @@ public class ClientManager : MonoBehaviour
         // The end message lies on the board, where the player sat.
         GameManager.instance.waitingPanel.Deactivate();
         GameManager.instance.gameBoardPanel.Open();
-        GameManager.instance.msgEndGame.gameObject.SetActive(true);
         GameManager.instance.msgEndGame.ShowDisconnectByTimeout();
     }
 

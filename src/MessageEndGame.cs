@@ -29,6 +29,7 @@ public class MessageEndGame : MessageControl
     public void ShowResult(int result, State state, Table _table, string durak, bool isEpaulettes)
     {
         gameObject.SetActive(true);
+        imageCup.SetActive(true);
         table = _table;
         if (result == 1)
         {
@@ -58,6 +59,7 @@ public class MessageEndGame : MessageControl
 
     public void ShowDisconnectByTimeout()
     {
+        gameObject.SetActive(true);
         isGameContinue = false;
         text.text = LocalizationManager.instance.GetLocalizedValue("gbf_disconnectbytimeout");
         GameOver();

@@ -359,8 +359,8 @@ public class SingleTable : Table
     }
 
     /// <summary>
-    /// Card indexes are joined with no separator, e.g. 3 and 12 become "312". Splitting the string
-    /// again depends on each index having a known width.
+    /// Card indexes are joined with no separator, e.g. "AS" and "TH" become "ASTH". Each index is
+    /// two characters (rank and suit; ten is "T"), so the string splits again two at a time.
     /// </summary>
     private void SaveCards(string pref, List<Card> cards)
     {

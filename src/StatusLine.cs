@@ -26,7 +26,8 @@ public class StatusLine : MonoBehaviour
         canvasGroup.blocksRaycasts = true;
         target = 1.0f;
 
-        // Each Show starts its own two-second timer, so an earlier timer can hide a later message.
+        // A new message drops the timer of an earlier one.
+        StopAllCoroutines();
         if (isAutohide)
         {
             StartCoroutine(AutoHide());

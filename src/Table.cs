@@ -141,8 +141,8 @@ public abstract class Table : MonoBehaviour, ITable
             cardControlArray[i] = cardControl;
         }
         
-        // The direction indicator is turned on here but never turned off, so a round with no
-        // reverse card still shows it if an earlier round turned it on.
+        // The direction indicator shows only in a round dealt with a reverse card.
+        GameManager.instance.gameBoardPanel.clockwiseDirection.gameObject.SetActive(false);
         for (int i = 0; i< playPile.cardControls.Count; i++)
         {
             if (playPile.cardControls[i].card.rule == Key.reverse)

@@ -184,4 +184,19 @@ public class SingleTableTests
         TestScene.Cmd("wait 1");
         Assert.Matches("P[12] is the fool!", TestScene.Cmd("show"));
     }
+
+    [Fact]
+    public void StatusLineKeepsANewerMessageForItsOwnTwoSeconds()
+    {
+        TestScene.Start();
+        TestScene.Cmd("click btnSinglePlay");
+        StatusLine line = GameManager.instance.statusLine;
+        line.Show(true, "first");
+        EngineLoop.Run(1.5f);
+        line.Show(true, "second");
+        EngineLoop.Run(1f);
+        Assert.Equal(1f, line.canvasGroup.alpha);
+        EngineLoop.Run(2f);
+        Assert.Equal(0f, line.canvasGroup.alpha);
+    }
 }
