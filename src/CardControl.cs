@@ -166,7 +166,7 @@ public class CardControl : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
 
             // The move ends only on exact equality. It compares localPosition with a target stored
             // as an anchoredPosition, so it can keep running if those never match.
-            if (new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z) == targetPosition && transform.localRotation == targetRotation
+            if (transform.localPosition == targetPosition && transform.localRotation == targetRotation
                 && transform.localScale == targetScale)
             {
                 isMove = false;

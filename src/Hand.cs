@@ -195,14 +195,13 @@ public class Hand : CardSetControl, IPointerClickHandler
     public IEnumerator CountPlayerTimeout(int time)
     {
         bubbleScore.SetActive(true);
-        int timeout = time;
         textBubble.color = red;
         canvasGroup.alpha = 1.0f;
-        while (timeout > 0)
+        while (time > 0)
         {
-            textBubble.text = timeout.ToString();
+            textBubble.text = time.ToString();
             yield return new WaitForSeconds(1.0f);
-            timeout--;
+            time--;
         }
         canvasGroup.alpha = 0.0f;
         bubbleScore.SetActive(false);
@@ -363,8 +362,7 @@ public class Hand : CardSetControl, IPointerClickHandler
         {
             // Larger hands spread evenly over baseAngle±deltaAngle. For example, deltaAngle 20
             // with 5 cards gives a step of 10 degrees: +20, +10, 0, -10, -20.
-            float _2deltaAngle = deltaAngle * 2;
-            delta = (_2deltaAngle) / (length - 1);
+            delta = deltaAngle * 2 / (length - 1);
             angle = baseAngle + deltaAngle;
         }
         for (int i = 0; i < length; i++)

@@ -113,8 +113,7 @@ public class ListedTableControl : MonoBehaviour {
 
 	private void Compare (string key, bool localParameter, bool serverParameter) {
 		if (localParameter != serverParameter) {
-			string b = BoolToLocalizedText (serverParameter);
-			SumCompare(key, b);
+			SumCompare(key, BoolToLocalizedText (serverParameter));
 		}
 	}
 
@@ -224,9 +223,7 @@ public class ListedTableControl : MonoBehaviour {
 	}
 
 	private bool isDefaultForShow () {
-		bool show = false;
-
-		return show;
+		return false;
 	}
 
 	/// <summary>

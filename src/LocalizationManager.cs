@@ -62,8 +62,7 @@ public class LocalizationManager : MonoBehaviour
 
         if (file != null)
         {
-            string value = dataAsJson;
-            var loadedData = JsonUtility.FromJson<LocalizationData>(value);
+            var loadedData = JsonUtility.FromJson<LocalizationData>(dataAsJson);
 
             for (int i = 0; i < loadedData.terms.Length; i++)
             {

@@ -69,10 +69,9 @@ public class PanelLobby : PanelControl {
 			ClientMessage.OpenLobby openLobbyMessage = new ClientMessage.OpenLobby ();
 			// Drops "b" so a version like "1.5b" parses as 1.5; the invariant culture keeps "." as
 			// the decimal separator on any device locale.
-			string s = Application.version.Replace ("b", string.Empty);
-			openLobbyMessage.clientVersion = float.Parse (s, CultureInfo.InvariantCulture);
+			openLobbyMessage.clientVersion = float.Parse (Application.version.Replace ("b", string.Empty), CultureInfo.InvariantCulture);
 			openLobbyMessage.gameType = PlayerPrefs.GetInt (Key.gameType);
-			ClientManager.instance.client.Send (200, openLobbyMessage);
+			ClientManager.instance.client.Send (ClientMessage.OPEN_LOBBY, openLobbyMessage);
 
 			if (!PlayerPrefs.HasKey ("lobbyFirstRun")) {
 				lobbyFirstRun.SetActive (true);

@@ -37,8 +37,7 @@ public class SingleTable : Table
             {
                 // Bot names are read from keys suffixed with the seat number, e.g. playerName +
                 // "2" for the third player.
-                Player player = new Player(Const.PLAYER_ID_START_NUMBER + i, PlayerPrefs.GetString(Key.playerName + i), this);
-                players.Add(player);
+                players.Add(new Player(Const.PLAYER_ID_START_NUMBER + i, PlayerPrefs.GetString(Key.playerName + i), this));
             }
             
             SetHands(players);
