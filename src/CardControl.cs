@@ -19,7 +19,7 @@ public class CardControl : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
     private Vector3 targetScale;
     private Quaternion targetRotation = Quaternion.Euler(0f, 180f, 0f);
 
-    private Vector3 buttonVelocity = Vector3.zero;
+    private Vector3 velocity = Vector3.zero;
     private float smoothTime = 0.05f;
 
     private bool isMove;
@@ -157,7 +157,7 @@ public class CardControl : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
             {
                 cardCurrentSmooth = cardSmooth;
             }
-            rectTranform.anchoredPosition = Vector3.SmoothDamp(rectTranform.anchoredPosition, targetPosition, ref buttonVelocity, 0.1f, cardCurrentSmooth);
+            rectTranform.anchoredPosition = Vector3.SmoothDamp(rectTranform.anchoredPosition, targetPosition, ref velocity, 0.1f, cardCurrentSmooth);
 
             transform.localRotation = Quaternion.RotateTowards(transform.localRotation, targetRotation, 0.5f * cardCurrentSmooth * Time.deltaTime);
             transform.localScale = Vector3.Lerp(transform.localScale, targetScale, 2 * cardCurrentSmooth * Time.deltaTime);
@@ -175,7 +175,7 @@ public class CardControl : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
 
         if (isPlayerDrag)
         {
-            transform.position = Vector3.SmoothDamp(transform.position, newPos, ref buttonVelocity, smoothTime);
+            transform.position = Vector3.SmoothDamp(transform.position, newPos, ref velocity, smoothTime);
         }
     }
 

@@ -166,7 +166,7 @@ public class ListedTableControl : MonoBehaviour {
 			bool exist = false;
 
 			int anyNextIndex = -1;
-			int existWithback = -1;
+			int sameCardIndex = -1;
 
 			for (int localCardsId = 0; localCardsId < localCards.Count; localCardsId++) {
 				if (serverCards [serverCardsId].rule == localCards [localCardsId].rule) {
@@ -179,7 +179,7 @@ public class ListedTableControl : MonoBehaviour {
 					// A same rule and card with a different parameter is remembered as a near
 					// match.
 					if (serverCards [serverCardsId].card == localCards [localCardsId].card) {
-						existWithback = localCardsId;
+						sameCardIndex = localCardsId;
 
 						if (serverCards [serverCardsId].parameter == localCards [localCardsId].parameter) {
 							exist = true;
@@ -199,9 +199,9 @@ public class ListedTableControl : MonoBehaviour {
 				if (anyNextIndex != -1) {
 					compareText += "\n" + LocalizationManager.instance.GetLocalizedValue (serverCards [serverCardsId].rule) + ": <color=yellow>" + Tools.CardIndexToText (serverCards [serverCardsId].card) + "</color>";
 					localCards.RemoveAt (anyNextIndex);
-				} else if (existWithback != -1) {
+				} else if (sameCardIndex != -1) {
 					compareText += "\n" + LocalizationManager.instance.GetLocalizedValue (serverCards [serverCardsId].rule) + ": <color=yellow>" + Tools.CardIndexToText (serverCards [serverCardsId].card) + " - " + serverCards [serverCardsId].parameter + "</color>";
-					localCards.RemoveAt (existWithback);
+					localCards.RemoveAt (sameCardIndex);
 				} else if (serverCards [serverCardsId].parameter != Const.NEGATIVE_INT) {
 					compareText += "\n+ " + LocalizationManager.instance.GetLocalizedValue (serverCards [serverCardsId].rule) + ": <color=yellow>" + Tools.CardIndexToText (serverCards [serverCardsId].card) + " - " + serverCards [serverCardsId].parameter + "</color>";
 				} else {

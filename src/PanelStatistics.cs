@@ -39,19 +39,19 @@ public class PanelStatistics : PanelControl
             int games = PlayerPrefs.GetInt(prefGames);
 
             // Each row needs at least four Text children: 1 holds wins, 2 games, 3 the percentage.
-            Text[] singleStatsTxt = stats[i].GetComponentsInChildren<Text>();
+            Text[] statTexts = stats[i].GetComponentsInChildren<Text>();
 
-            singleStatsTxt[1].text = wins.ToString();
-            singleStatsTxt[2].text = games.ToString();
+            statTexts[1].text = wins.ToString();
+            statTexts[2].text = games.ToString();
 
             if (games != 0)
             {
                 // Integer division truncates: 2 wins of 3 games shows 66 %.
-                singleStatsTxt[3].text = (100 * wins / games) + " %";
+                statTexts[3].text = (100 * wins / games) + " %";
             }
             else
             {
-                singleStatsTxt[3].text = "-";
+                statTexts[3].text = "-";
             }
         }
     }
